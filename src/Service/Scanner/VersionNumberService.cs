@@ -1,0 +1,34 @@
+using ScanApp.Model.Scanner;
+using System.Reflection;
+using System.Text.Json;
+
+namespace ScanApp.Service.Scanner
+{
+    public class VersionNumberService
+    {
+        public static VersionNumberModel GetVersionNumber()
+        {
+            Version? version = Assembly.GetExecutingAssembly().GetName().Version;
+
+            // A missing assembly version becomes fixed text, so the field is never null.
+            string versionNumber = version == null ? "Unknown Version" : version.ToString();
+
+            VersionNumberModel model = new()
+            {
+                VersionNumber = versionNumber,
+                System = "1"
+            };
+
+            return model;
+        }
+
+        public static string GetResponse()
+        {
+            // Uses the generated metadata instead of reflection, so serialization keeps working in
+            // trimmed builds.
+            string response = JsonSerializer.Serialize(GetVersionNumber(), VersionNumberModelContext.Default.VersionNumberModel);
+
+            return response;
+        }
+    }
+}
