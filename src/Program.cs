@@ -28,10 +28,10 @@ namespace ScanApp
                 {
                     Show(Translation.AppStarted, Translation.ScannerIsReady, useError: false);
                 });
-                guiThread.SetApartmentState(ApartmentState.STA);
+                guiThread.TrySetApartmentState(ApartmentState.STA);
                 guiThread.Start();
                 
-                LogSvc.Logger.WriteLog(LogMessageModel.LogStartup(success: true));
+                LogSvc.Logger.WriteLog(LogMessageModel.LogStartup(Success: true));
                 // Blocks the main thread forever so the process, and with it the web service,
                 // stays alive.
                 Task.Delay(Timeout.Infinite).Wait();

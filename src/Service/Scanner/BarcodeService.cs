@@ -12,6 +12,9 @@ namespace ScanApp.Service.Scanner;
 [JsonSerializable(typeof(IEnumerable<BarcodeModel>))]
 public partial class BarcodeModelContext : JsonSerializerContext;
 
+[JsonSerializable(typeof(SuccessModel))]
+public partial class SuccessModelContext : JsonSerializerContext;
+
 internal class BarcodeService
 {
     public static string GetBarcodes()
