@@ -40,6 +40,9 @@ public class RouteTests : IDisposable
         return await response.Content.ReadAsStringAsync();
     }
 
+    private static async Task<string> LastLogLine()
+        => (await Body("/log")).Split('\n').Last(l => l != "");
+
     [Fact]
     public async Task Barcodes_AddsUpRepeatedScansAndQuantities()
     {
@@ -63,7 +66,7 @@ public class RouteTests : IDisposable
     public async Task SerialNumber_IsReadAndLogged()
     {
         Assert.Equal("{\"SerialNumber\":\"S19234522\"}", await Body("/serialnumber"));
-        Assert.Contains("\"EventName\":\"Seriennummer\"", (await Body("/log")).Split('\n').Last(l => l != ""));
+        Assert.Contains("\"EventName\":\"Seriennummer\"", await LastLogLine());
     }
 
     [Fact]
@@ -72,7 +75,7 @@ public class RouteTests : IDisposable
         File.Delete(Path.Combine(_drive, "Parameters", "SYSINFO.TXT"));
 
         Assert.Equal(HttpStatusCode.InternalServerError, (await Client.GetAsync("/serialnumber")).StatusCode);
-        Assert.Contains("\"EventName\":\"System.Exception\"", (await Body("/log")).Split('\n').Last(l => l != ""));
+        Assert.Contains("\"EventName\":\"System.Exception\"", await LastLogLine());
     }
 
     [Fact]
@@ -131,6 +134,6 @@ public class RouteTests : IDisposable
 
         Assert.True(program.WaitForExit(10000));
         Assert.Equal("ScanApp could not start: An unexpected error occurred during startup", program.StandardError.ReadLine());
-        Assert.Contains("HttpListenerException", (await Body("/log")).Split('\n').Last(l => l != ""));
+        Assert.Contains("HttpListenerException", await LastLogLine());
     }
 }
