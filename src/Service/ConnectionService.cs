@@ -25,8 +25,8 @@ namespace ScanApp.Service
         private const string TargetLabel = "CS3000";
 
         /// <summary>
-        /// With no file segments, a drive counts as the scanner without checking for any file on
-        /// it.
+        /// With no file segments, a drive found by device match or volume label counts as the
+        /// scanner without checking for any file on it; no other removable drive does.
         /// </summary>
         public static bool IsConnected()
         {
@@ -90,8 +90,8 @@ namespace ScanApp.Service
             }
 
             // Any removable drive that holds the requested file is accepted here, whatever device
-            // it belongs to.
-            foreach (var drive in DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable && d.IsReady))
+            // it belongs to; with no file requested, none is.
+            foreach (var drive in DriveInfo.GetDrives().Where(d => paths.Length > 0 && d.DriveType == DriveType.Removable && d.IsReady))
             {
                 var path = CombineAndCheckPath(drive.RootDirectory.FullName, paths);
                 if (path != null)
