@@ -3,7 +3,6 @@ using ScanApp.Enum;
 using ScanApp.Model;
 using ScanApp.Service;
 using static ScanApp.Service.NotificationService;
-using LogSvc = ScanApp.Service.LogMessageService;
 
 namespace ScanApp
 {
@@ -31,7 +30,7 @@ namespace ScanApp
                 guiThread.TrySetApartmentState(ApartmentState.STA);
                 guiThread.Start();
                 
-                LogSvc.Logger.WriteLog(LogMessageModel.LogStartup(Success: true));
+                LogMessageService.Logger.WriteLog(LogMessageModel.LogStartup(Success: true));
                 // Blocks the main thread forever so the process, and with it the web service,
                 // stays alive.
                 Task.Delay(Timeout.Infinite).Wait();
@@ -39,7 +38,7 @@ namespace ScanApp
             }
             catch (Exception ex)
             {
-                LogSvc.Logger.WriteLog(LogMessageModel.FromException(ex));
+                LogMessageService.Logger.WriteLog(LogMessageModel.FromException(ex));
 
                 Show(Translation.AppStartFailed, Translation.ErrorOccuredDuringStartup, useError: true);
             }

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Linq;
 using System.Collections.Generic;
 using System.Diagnostics;
-using LogSvc = ScanApp.Service.LogMessageService;
 using Microsoft.Management.Infrastructure;
 using System.Text.Json.Serialization;
 using ScanApp.Model.Response;
