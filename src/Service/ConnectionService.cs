@@ -34,7 +34,7 @@ namespace ScanApp.Service
 
         public static string GetBarcodePath()
         {
-            string path = GetScannerPath("Scanned Barcodes", "BARCODES.TXT");
+            string? path = GetScannerPath("Scanned Barcodes", "BARCODES.TXT");
             if (!string.IsNullOrEmpty(path))
                 return path;
 
@@ -52,7 +52,7 @@ namespace ScanApp.Service
 
         public static string GetConfigPath()
         {
-            string path = GetScannerPath("Parameters", "SYSINFO.TXT");
+            string? path = GetScannerPath("Parameters", "SYSINFO.TXT");
 
             if (!string.IsNullOrEmpty(path))
             {
