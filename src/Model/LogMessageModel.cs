@@ -29,26 +29,22 @@ public class LogMessageModel
         var version = GetVersion();
         var message = $"Die App wurde gestartet. Version: {version}";
 
-        var model = new LogMessageModel {
+        return new LogMessageModel {
             DateCreated = DateTime.Now,
             EventName = "App Start",
             Message = message,
             Success = Success,
             AppVersion = version
         };
-
-        return model;
     }
 
     public static LogMessageModel LogReadSerialnumber(bool Success) {
-        var model = new LogMessageModel {
+        return new LogMessageModel {
             DateCreated = DateTime.Now,
             EventName = "Seriennummer",
             Message = "Die Seriennummer des Scanners wurde ausgelesen",
             Success = Success,
         };
-
-        return model;
     }
 
     /// <summary>

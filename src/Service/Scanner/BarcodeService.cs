@@ -48,9 +48,7 @@ internal class BarcodeService
             Barcode = kv.Key,
             Amount = kv.Value
         });
-        var barcodesJson = JsonSerializer.Serialize(barcodes, BarcodeModelContext.Default.IEnumerableBarcodeModel);
-
-        return barcodesJson;
+        return JsonSerializer.Serialize(barcodes, BarcodeModelContext.Default.IEnumerableBarcodeModel);
     }
 
     private static void UpdateBarcodeDict(Dictionary<string, int> barcodeDict, ref string? barcode, ref int increment)

@@ -26,7 +26,7 @@ internal class SerialNumberService
 
     private static string ReadSerialNumber(string configPath)
     {
-        var readText = File.ReadAllLines(configPath) ?? [];
+        var readText = File.ReadAllLines(configPath);
         var serialNumberModel = new SerialNumberModel();
         // The serial number is read from the third line only; shorter files give a model with no
         // serial number set.
@@ -44,7 +44,6 @@ internal class SerialNumberService
             }
         }
 
-        var jsonSerialNumberModel = JsonSerializer.Serialize(serialNumberModel, SerialNumberModelContext.Default.SerialNumberModel);
-        return jsonSerialNumberModel;
+        return JsonSerializer.Serialize(serialNumberModel, SerialNumberModelContext.Default.SerialNumberModel);
     }
 }

@@ -13,22 +13,18 @@ namespace ScanApp.Service.Scanner
             // A missing assembly version becomes fixed text, so the field is never null.
             string versionNumber = version == null ? "Unknown Version" : version.ToString();
 
-            VersionNumberModel model = new()
+            return new VersionNumberModel
             {
                 VersionNumber = versionNumber,
                 System = "1"
             };
-
-            return model;
         }
 
         public static string GetResponse()
         {
             // Uses the generated metadata instead of reflection, so serialization keeps working in
             // trimmed builds.
-            string response = JsonSerializer.Serialize(GetVersionNumber(), VersionNumberModelContext.Default.VersionNumberModel);
-
-            return response;
+            return JsonSerializer.Serialize(GetVersionNumber(), VersionNumberModelContext.Default.VersionNumberModel);
         }
     }
 }
